@@ -30,7 +30,6 @@ namespace Astropong
         private string title = "Astropong (c) by Nightfall Games 2008";
         private int width = 1024;
         private int height = 768;
-        private MultiSampleType antiAliasing;
         private bool isFullscreen = true;
         #endregion
 
@@ -79,7 +78,7 @@ namespace Astropong
         {
             graphics = new GraphicsDeviceManager(this);
             Content.RootDirectory = "Content";
-            graphics.MinimumPixelShaderProfile = ShaderProfile.PS_2_0;
+            graphics.GraphicsProfile = GraphicsProfile.Reach;
 
             // Variable time step with vsync off: Update and Draw run as often as possible, so
             // per-frame logic has to scale by gameTime rather than assume a fixed tick.

@@ -92,9 +92,9 @@ namespace Astropong.GameObjects
 
             // Living is checked before this frame's move, so an asteroid that crosses the bounds
             // now is still drawn for one more frame.
-            Living = IsLiving(gameTime.TotalRealTime);
+            Living = IsLiving(gameTime.TotalGameTime);
 
-            if (isEnabledToMove(gameTime.TotalRealTime))
+            if (isEnabledToMove(gameTime.TotalGameTime))
             {
                 Position += speed * Heading;
                 Rotation.X += rotationSpeed;

@@ -1,24 +1,12 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 namespace Astropong.GameObjects
 {
-    /// <summary>
-    /// These values fix the default: an unset HudColor field holds 0, which is Blue.
-    /// </summary>
-    enum HudColor
-    {
-        Yellow = 3,
-        Red = 1,
-        Blue = 0,
-        Green = 2,
-    }
-
     class HUD : StaticSprite
     {
 

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -36,7 +35,7 @@ namespace Astropong.GameObjects
         public float Radius = 30;
 
         /// <summary>
-        /// totalRealGameTime must be GameTime.TotalRealTime, the clock that Update compares
+        /// totalRealGameTime must be GameTime.TotalGameTime, the clock that Update compares
         /// against.
         /// </summary>
         public Rocket(AstropongGame game, TimeSpan totalRealGameTime, PlayerIndex player)
@@ -122,9 +121,9 @@ namespace Astropong.GameObjects
 
         public override void Update(GameTime gameTime)
         {
-            this.Living = IsLiving(gameTime.TotalRealTime);
+            this.Living = IsLiving(gameTime.TotalGameTime);
             
-            if (isMoveEnabled(gameTime.TotalRealTime))
+            if (isMoveEnabled(gameTime.TotalGameTime))
             {
                 Position += Speed * Heading;
 

@@ -115,11 +115,10 @@ namespace Astropong.GameObjects
         {
             if (game == null) return;
             if (model == null) return;
-            RenderState renderState = game.Graphics.GraphicsDevice.RenderState;
             // Both depth settings default to false so the sky neither hides nor occludes anything
             // drawn later; the render state is left changed after this call.
-            renderState.DepthBufferWriteEnable = enableDepthBufferWrite;
-            renderState.DepthBufferEnable = enableDepthBuffer;
+            game.Graphics.GraphicsDevice.DepthStencilState = !enableDepthBuffer ? DepthStencilState.None
+                : enableDepthBufferWrite ? DepthStencilState.Default : DepthStencilState.DepthRead;
 
             Matrix[] absoluteTransforms = new Matrix[model.Bones.Count];
             model.CopyAbsoluteBoneTransformsTo(absoluteTransforms);

@@ -99,11 +99,9 @@ namespace Astropong.GameObjects
             if (!Visible)
                 return;
 
-            RenderState renderState = game.Graphics.GraphicsDevice.RenderState;
-
             // These device states stay set after Render, so later draws inherit them.
-            renderState.DepthBufferWriteEnable = enableDepthBufferWrite;
-            renderState.DepthBufferEnable = enableDepthBuffer;
+            game.Graphics.GraphicsDevice.DepthStencilState = !enableDepthBuffer ? DepthStencilState.None
+                : enableDepthBufferWrite ? DepthStencilState.Default : DepthStencilState.DepthRead;
 
             Matrix[] transforms = new Matrix[model.Bones.Count];
             model.CopyAbsoluteBoneTransformsTo(transforms);

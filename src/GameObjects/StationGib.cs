@@ -2,12 +2,9 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 
 namespace Astropong.GameObjects
 {
@@ -253,18 +250,18 @@ namespace Astropong.GameObjects
             //initalize
             if (lastGibMove == zeroTime)
             {
-                lastGibMove = gameTime.TotalRealTime;
+                lastGibMove = gameTime.TotalGameTime;
                 return true;
             }
 
             //wait
-            if (lastGibMove + gibMoveInterval > gameTime.TotalRealTime)
+            if (lastGibMove + gibMoveInterval > gameTime.TotalGameTime)
             {
                 return false;
             }
 
             //update
-            lastGibMove = gameTime.TotalRealTime;
+            lastGibMove = gameTime.TotalGameTime;
             return true;
         }
 

@@ -49,11 +49,11 @@ namespace Astropong.Screens
 
             if (startUpTime == zeroTime)
             {
-                startUpTime = gameTime.TotalRealTime;
+                startUpTime = gameTime.TotalGameTime;
                 return false;
             }
 
-            if (startUpTime + startUpInterval > gameTime.TotalRealTime)
+            if (startUpTime + startUpInterval > gameTime.TotalGameTime)
             {
                 return false;
             }

@@ -265,7 +265,7 @@ namespace Astropong.Screens
         {
             // The skybox and the orbit advance by a fixed step per 10 ms tick, not by elapsed
             // time. Between ticks, several frames may leave them unchanged.
-            if (IsEnableOrbitMove(gameTime.TotalRealTime))
+            if (IsEnableOrbitMove(gameTime.TotalGameTime))
             {
                 skyBox.Rotation.X += skyBoxMoveSpeedX;
                 skyBox.Rotation.Y += skyBoxMoveSpeedY;
@@ -337,7 +337,7 @@ namespace Astropong.Screens
                     player1acc = 0.0f;
                 else
                 {
-                    if (isAccelerationTime(gameTime.TotalRealTime, PlayerIndex.One))
+                    if (isAccelerationTime(gameTime.TotalGameTime, PlayerIndex.One))
                         player1acc += ACCELERATING_STEP;
                 }
             }
@@ -361,7 +361,7 @@ namespace Astropong.Screens
                     player2acc = 0.0f;
                 else
                 {
-                    if (isAccelerationTime(gameTime.TotalRealTime, PlayerIndex.Two))
+                    if (isAccelerationTime(gameTime.TotalGameTime, PlayerIndex.Two))
                         player2acc += ACCELERATING_STEP;
                 }
             }
@@ -377,7 +377,7 @@ namespace Astropong.Screens
             if (input_player_1.APressed && IsEnableFireInput(gameTime, PlayerIndex.One)
                 && game.Player1.Ammo > 0 && game.Player1.RocketsAvailable > 0)
             {
-                Rocket rocket = new Rocket(game, gameTime.TotalRealTime, PlayerIndex.One);
+                Rocket rocket = new Rocket(game, gameTime.TotalGameTime, PlayerIndex.One);
                 rocket.Position = player1Station.Position;
                 // The rocket model is rotated a quarter turn relative to the station's Y rotation.
                 // Its flight direction comes from the station angle itself.
@@ -391,13 +391,13 @@ namespace Astropong.Screens
                 game.Player1.RocketsAvailable--;
                 // Firing restarts the reload clock, so a new rocket is only loaded one full second
                 // after the last shot.
-                player1lastRocketReload = gameTime.TotalRealTime;
+                player1lastRocketReload = gameTime.TotalGameTime;
             }
 
             if (input_player_2.APressed && IsEnableFireInput(gameTime, PlayerIndex.Two)
                 && game.Player2.Ammo > 0 && game.Player2.RocketsAvailable > 0)
             {
-                Rocket rocket = new Rocket(game, gameTime.TotalRealTime, PlayerIndex.Two);
+                Rocket rocket = new Rocket(game, gameTime.TotalGameTime, PlayerIndex.Two);
                 rocket.Position = player2Station.Position;
                 rocket.Rotation.Y = player2Station.Rotation.Y - MathHelper.PiOver2;
                 rocket.Heading = GetHeadingVector(player2Station.Rotation.Y);
@@ -407,7 +407,7 @@ namespace Astropong.Screens
 
                 game.Player2.Ammo--;
                 game.Player2.RocketsAvailable--;
-                player2lastRocketReload = gameTime.TotalRealTime;
+                player2lastRocketReload = gameTime.TotalGameTime;
             }
         }
         #endregion
@@ -497,7 +497,7 @@ namespace Astropong.Screens
         #region RocketManagement
         private void ReloadRockets(GameTime gameTime)
         {
-            if (isRocketReloadTime(gameTime.TotalRealTime, PlayerIndex.One))
+            if (isRocketReloadTime(gameTime.TotalGameTime, PlayerIndex.One))
             {
                 game.Player1.RocketsAvailable++;
                 // RocketsAvailable is capped at 5, or at the remaining Ammo once Ammo drops to 5
@@ -512,7 +512,7 @@ namespace Astropong.Screens
                     game.Player1.RocketsAvailable = 5;
             }
 
-            if (isRocketReloadTime(gameTime.TotalRealTime, PlayerIndex.Two))
+            if (isRocketReloadTime(gameTime.TotalGameTime, PlayerIndex.Two))
             {
                 game.Player2.RocketsAvailable++;
                 if (game.Player2.Ammo <= 5)
@@ -661,7 +661,7 @@ namespace Astropong.Screens
 
                     // Restarting the screen timer with a 10 s interval and GameOver as the next
                     // state leaves the final explosion on screen before the state change.
-                    timeStarted = gameTime.TotalRealTime;
+                    timeStarted = gameTime.TotalGameTime;
                     this.interval = beforeGameOverTime;
                     this.nextState = GameState.GameOver;
                     // The loss branch exits early, so the small hit explosion is not also shown.
@@ -686,34 +686,34 @@ namespace Astropong.Screens
             if (player == PlayerIndex.One)
             {
                 // A zero timer means the input has never fired, so the first call always passes.
-                // This pattern repeats in each timing method below. Note that a TotalRealTime of
+                // This pattern repeats in each timing method below. Note that a TotalGameTime of
                 // exactly zero would keep it in this first-call state.
                 if (player1MoveTimer == zeroTime)
                 {
-                    player1MoveTimer = gameTime.TotalRealTime;
+                    player1MoveTimer = gameTime.TotalGameTime;
                     return true;
                 }
 
                 // The check returns false until at least the interval has passed since the last
                 // accepted call. Only an accepted call moves the timer forward.
-                if (player1MoveTimer + inputMoveInterval > gameTime.TotalRealTime)
+                if (player1MoveTimer + inputMoveInterval > gameTime.TotalGameTime)
                     return false;
 
-                player1MoveTimer = gameTime.TotalRealTime;
+                player1MoveTimer = gameTime.TotalGameTime;
                 return true;
             }
             else if (player == PlayerIndex.Two)
             {
                 if (player2MoveTimer == zeroTime)
                 {
-                    player2MoveTimer = gameTime.TotalRealTime;
+                    player2MoveTimer = gameTime.TotalGameTime;
                     return true;
                 }
 
-                if (player2MoveTimer + inputMoveInterval > gameTime.TotalRealTime)
+                if (player2MoveTimer + inputMoveInterval > gameTime.TotalGameTime)
                     return false;
 
-                player2MoveTimer = gameTime.TotalRealTime;
+                player2MoveTimer = gameTime.TotalGameTime;
                 return true;
             }
 
@@ -727,28 +727,28 @@ namespace Astropong.Screens
             {
                 if (player1FireTimer == zeroTime)
                 {
-                    player1FireTimer = gameTime.TotalRealTime;
+                    player1FireTimer = gameTime.TotalGameTime;
                     return true;
                 }
 
-                if (player1FireTimer + inputFireInterval > gameTime.TotalRealTime)
+                if (player1FireTimer + inputFireInterval > gameTime.TotalGameTime)
                     return false;
 
-                player1FireTimer = gameTime.TotalRealTime;
+                player1FireTimer = gameTime.TotalGameTime;
                 return true;
             }
             else if (player == PlayerIndex.Two)
             {
                 if (player2FireTimer == zeroTime)
                 {
-                    player2FireTimer = gameTime.TotalRealTime;
+                    player2FireTimer = gameTime.TotalGameTime;
                     return true;
                 }
 
-                if (player2FireTimer + inputFireInterval > gameTime.TotalRealTime)
+                if (player2FireTimer + inputFireInterval > gameTime.TotalGameTime)
                     return false;
 
-                player2FireTimer = gameTime.TotalRealTime;
+                player2FireTimer = gameTime.TotalGameTime;
                 return true;
             }
 
@@ -852,7 +852,7 @@ namespace Astropong.Screens
         #region Meteors
         private void SpawnMeteors(GameTime gameTime)
         {
-            if (!isSpawnTime(gameTime.TotalRealTime)) return;
+            if (!isSpawnTime(gameTime.TotalGameTime)) return;
 
             int score1 = 65; //mirror 
             int score2 = 50; //mirror

@@ -155,8 +155,8 @@ namespace Astropong.Screens
             // ready and Back, so a press still held from the main menu does nothing here.
             if (isFirstRun)
             {
-                player1justSelected = gameTime.TotalRealTime;
-                player2justSelected = gameTime.TotalRealTime;
+                player1justSelected = gameTime.TotalGameTime;
+                player2justSelected = gameTime.TotalGameTime;
                 isFirstRun = false;
             }
 
@@ -174,7 +174,7 @@ namespace Astropong.Screens
             int prevSkin2 = player2skin;
             int prevLevel = selectedLevel;
 
-            if (IsEnableSkinChange(PlayerIndex.One, gameTime.TotalRealTime))
+            if (IsEnableSkinChange(PlayerIndex.One, gameTime.TotalGameTime))
             {
                 if (player1ready == false)
                 {
@@ -184,14 +184,14 @@ namespace Astropong.Screens
                         // taken, the loop ends. For example, p1 = 0 and p2 = 1: Up goes 0 → 1 → 2.
                         player1skin = GetNextSkin(player1skin);
                         while (player1skin == player2skin) player1skin = GetNextSkin (player1skin);
-                        player1justSelected = gameTime.TotalRealTime;
+                        player1justSelected = gameTime.TotalGameTime;
                     }
 
                     if (player1Input.DownPressed)
                     {
                         player1skin = GetPreviousSkin(player1skin);
                         while (player1skin == player2skin) player1skin = GetPreviousSkin(player1skin);
-                        player1justSelected = gameTime.TotalRealTime;
+                        player1justSelected = gameTime.TotalGameTime;
                     }
 
                     // Only player one changes the difficulty, and only while not ready.
@@ -200,7 +200,7 @@ namespace Astropong.Screens
                         selectedLevel++;
                         if (selectedLevel > 2) selectedLevel = 0;
                         levelSprite.Texture = levelSkins[selectedLevel];
-                        player1justSelected = gameTime.TotalRealTime;
+                        player1justSelected = gameTime.TotalGameTime;
                     }
 
                     if (player1Input.LeftPressed)
@@ -208,7 +208,7 @@ namespace Astropong.Screens
                         selectedLevel--;
                         if (selectedLevel < 0) selectedLevel = 2;
                         levelSprite.Texture = levelSkins[selectedLevel];
-                        player1justSelected = gameTime.TotalRealTime;
+                        player1justSelected = gameTime.TotalGameTime;
                     }
                 }
 
@@ -231,7 +231,7 @@ namespace Astropong.Screens
                 }
             }
 
-            if (IsEnableSkinChange(PlayerIndex.Two, gameTime.TotalRealTime))
+            if (IsEnableSkinChange(PlayerIndex.Two, gameTime.TotalGameTime))
             {
                 if (player2ready == false)
                 {
@@ -239,14 +239,14 @@ namespace Astropong.Screens
                     {
                         player2skin = GetNextSkin(player2skin);
                         while (player1skin == player2skin) player2skin = GetNextSkin(player2skin);
-                        player2justSelected = gameTime.TotalRealTime;
+                        player2justSelected = gameTime.TotalGameTime;
                     }
 
                     if (player2Input.DownPressed)
                     {
                         player2skin = GetPreviousSkin(player2skin);
                         while (player1skin == player2skin) player2skin = GetPreviousSkin(player2skin);
-                        player2justSelected = gameTime.TotalRealTime;
+                        player2justSelected = gameTime.TotalGameTime;
                     }
                 }
 
@@ -323,7 +323,7 @@ namespace Astropong.Screens
                 // unready, the else branch clears both values and cancels the wait.
                 if (this.interval == zero)
                 {
-                    timeStarted = gameTime.TotalRealTime;
+                    timeStarted = gameTime.TotalGameTime;
                     this.interval = beforeGameInterval;
                 }
             }
@@ -433,16 +433,16 @@ namespace Astropong.Screens
         {
             if (lastStationRotationTime == zero)
             {
-                lastStationRotationTime = gameTime.TotalRealTime;
+                lastStationRotationTime = gameTime.TotalGameTime;
                 return true;
             }
-            if (lastStationRotationTime + stationRotationInterval > gameTime.TotalRealTime)
+            if (lastStationRotationTime + stationRotationInterval > gameTime.TotalGameTime)
             {
                 return false;
             }
             else
             {
-                lastStationRotationTime = gameTime.TotalRealTime;
+                lastStationRotationTime = gameTime.TotalGameTime;
                 return true;
             }
         }

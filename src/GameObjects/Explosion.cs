@@ -34,15 +34,15 @@ namespace Astropong.GameObjects
             {
                 case ExplosionType.Rocket:
                     systems = new ParticleSystem[] { new ExplosionParticleSystem(game, game.Content), new ProjectileTrailParticleSystem(game, game.Content) };
-                    particleCounts = new int[] { 20, 30 };
+                    particleCounts = new int[] { 8, 10 };
                     break;
                 case ExplosionType.Asteroid:
                     systems = new ParticleSystem[] { new ExplosionParticleSystem(game, game.Content), new SmokePlumeParticleSystem(game, game.Content) };
-                    particleCounts = new int[] { 30, 10 };
+                    particleCounts = new int[] { 10, 5 };
                     break;
                 default:
                     systems = new ParticleSystem[] { new ExplosionParticleSystem(game, game.Content), new FireParticleSystem(game, game.Content), new SmokePlumeParticleSystem(game, game.Content) };
-                    particleCounts = new int[] { 100, 200, 40 };
+                    particleCounts = new int[] { 30, 60, 15 };
                     break;
             }
         }

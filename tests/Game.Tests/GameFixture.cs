@@ -21,7 +21,6 @@ namespace Game.Tests
         private readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         private readonly Thread thread;
         private TestGame game;
-        private bool initialized;
 
         /// <summary>
         /// Game time only moves forward across tests, as the screens' timers expect.
@@ -32,7 +31,21 @@ namespace Game.Tests
         {
             thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
             thread.Start();
-            Run(() => game = new TestGame());
+            Run(() =>
+            {
+                game = new TestGame();
+                // Full screen needs a window manager; a plain window of the same size serves the
+                // tests. The drawing surface takes the new size once frames are presented.
+                game.Graphics.IsFullScreen = false;
+                Color[] corner = new Color[1];
+                for (int frame = 0; frame < 200 && corner[0].A == 0; frame++)
+                {
+                    game.RunOneFrame();
+                    Thread.Sleep(10);
+                    game.DrawFrame(new GameTime());
+                    game.GraphicsDevice.GetBackBufferData(new Rectangle(1023, 767, 1, 1), corner, 0, 1);
+                }
+            });
         }
 
         internal AstropongGame Game { get { return game; } }
@@ -46,16 +59,6 @@ namespace Game.Tests
                 done.Wait();
             }
             if (error != null) throw new Exception("on the game thread", error);
-        }
-
-        /// <summary>
-        /// One frame of the real loop loads the content and shows the first splash screen.
-        /// </summary>
-        internal void Initialize()
-        {
-            if (initialized) return;
-            game.RunOneFrame();
-            initialized = true;
         }
 
         internal ScreenBase Screen { get { return (ScreenBase)Field("screen").GetValue(game); } }
@@ -74,6 +77,38 @@ namespace Game.Tests
             ChangeState(Screen.Update(gameTime));
             game.XActEngine.Update();
             game.DrawFrame(gameTime);
+        }
+
+        /// <summary>
+        /// Advances the clock and runs one frame of the game's own Update and Draw, which read
+        /// the real keyboard.
+        /// </summary>
+        internal void Tick(TimeSpan elapsed)
+        {
+            Now += elapsed;
+            GameTime gameTime = new GameTime(Now, elapsed);
+            game.UpdateFrame(gameTime);
+            game.DrawFrame(gameTime);
+        }
+
+        /// <summary>
+        /// Walks the selection screen into a new match: player one moves the difficulty right
+        /// level times, then both players press Start.
+        /// </summary>
+        internal PlayScreen StartMatch(int level)
+        {
+            Show(GameState.Selection);
+            Step(Milliseconds(10));
+            for (int i = 0; i < level; i++) Step(Milliseconds(600), Keys.Right);
+            Step(Milliseconds(600), Keys.Enter, Keys.E);
+            Step(TimeSpan.FromSeconds(1));
+            Step(Milliseconds(10));
+            return (PlayScreen)Screen;
+        }
+
+        internal static TimeSpan Milliseconds(int milliseconds)
+        {
+            return TimeSpan.FromMilliseconds(milliseconds);
         }
 
         internal void ChangeState(GameState state)
@@ -104,6 +139,11 @@ namespace Game.Tests
 
         private class TestGame : AstropongGame
         {
+            public void UpdateFrame(GameTime gameTime)
+            {
+                Update(gameTime);
+            }
+
             public void DrawFrame(GameTime gameTime)
             {
                 Draw(gameTime);

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Astropong;
+using Astropong.GameObjects;
 using Astropong.Input;
 using Astropong.Screens;
 using Xunit;
@@ -70,6 +72,29 @@ namespace Game.Tests
                 Assert.Equal(GameState.Splash_JF, timed.Update(new GameTime(TimeSpan.FromSeconds(10), TimeSpan.Zero)));
                 Assert.Equal(GameState.Splash_JF, timed.Update(new GameTime(TimeSpan.FromSeconds(14.9), TimeSpan.Zero)));
                 Assert.Equal(GameState.Splash_Function, timed.Update(new GameTime(TimeSpan.FromSeconds(15), TimeSpan.Zero)));
+            });
+        }
+
+        [Fact]
+        public void RocketsReloadOncePerSecondOnlyUpToTheAmmoLeftAndNeedAmmoToFire()
+        {
+            fixture.Run(() =>
+            {
+                AstropongGame game = fixture.Game;
+                PlayScreen play = fixture.StartMatch(0);
+                game.Player1.Ammo = 2;
+                game.Player1.RocketsAvailable = 0;
+                fixture.Step(TimeSpan.FromSeconds(1));
+                Assert.Equal(1, game.Player1.RocketsAvailable);
+                fixture.Step(TimeSpan.FromMilliseconds(500));
+                Assert.Equal(1, game.Player1.RocketsAvailable);
+                fixture.Step(TimeSpan.FromMilliseconds(500));
+                fixture.Step(TimeSpan.FromSeconds(1));
+                Assert.Equal(2, game.Player1.RocketsAvailable);
+
+                game.Player1.Ammo = 0;
+                fixture.Step(TimeSpan.FromMilliseconds(20), Keys.RightControl);
+                Assert.Empty(play.SceneItems.OfType<Rocket>());
             });
         }
 

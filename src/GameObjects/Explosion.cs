@@ -11,7 +11,6 @@ namespace Astropong.GameObjects
     /// </summary>
     class Explosion : IRenderable
     {
-        private AstropongGame game;
         private ParticleSystem[] systems;
         private int[] particleCounts;
 
@@ -27,7 +26,6 @@ namespace Astropong.GameObjects
 
         public Explosion(AstropongGame game, ExplosionType type)
         {
-            this.game = game;
             name = "explosion";
 
             switch (type)

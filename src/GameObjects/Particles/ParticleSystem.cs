@@ -14,7 +14,6 @@ namespace Astropong.GameObjects.Particles
     {
         private ParticleSettings settings = new ParticleSettings();
         private GraphicsDevice device;
-        private Texture2D texture;
         private BasicEffect effect;
         private BlendState blendState;
         private Random random = new Random();
@@ -33,11 +32,10 @@ namespace Astropong.GameObjects.Particles
         {
             InitializeSettings(settings);
             device = game.GraphicsDevice;
-            texture = content.Load<Texture2D>(settings.TextureName);
             effect = new BasicEffect(device);
             effect.TextureEnabled = true;
             effect.VertexColorEnabled = true;
-            effect.Texture = texture;
+            effect.Texture = content.Load<Texture2D>(settings.TextureName);
             blendState = new BlendState();
             blendState.ColorSourceBlend = blendState.AlphaSourceBlend = settings.SourceBlend;
             blendState.ColorDestinationBlend = blendState.AlphaDestinationBlend = settings.DestinationBlend;
@@ -89,7 +87,7 @@ namespace Astropong.GameObjects.Particles
         public void Draw(Matrix view, Matrix projection)
         {
             if (particles.Count == 0) return;
-            if (vertices.Length < particles.Count * 6) vertices = new VertexPositionColorTexture[settings.MaxParticles * 6];
+            if (vertices.Length < particles.Count * 6) vertices = new VertexPositionColorTexture[particles.Count * 6];
 
             // The view matrix's columns hold the camera's right and up axes in world space.
             Vector3 right = new Vector3(view.M11, view.M21, view.M31);
@@ -152,7 +150,6 @@ namespace Astropong.GameObjects.Particles
 
         public void Dispose()
         {
-            particles.Clear();
             effect.Dispose();
             blendState.Dispose();
         }

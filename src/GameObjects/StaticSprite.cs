@@ -105,7 +105,7 @@ namespace Astropong.GameObjects
 
             // Origin (0, 0) makes Position the top-left corner, so scaling stretches the sprite
             // right and down from there. HUD uses the X scale to shorten bars from their left end.
-            game.SpriteBatch.Draw(this.texture, position, null, Color.White, 0, new Vector2(0, 0), this.scale, SpriteEffects.None, 0f);
+            game.SpriteBatch.Draw(this.texture, position, null, this.modulationColor, 0, new Vector2(0, 0), this.scale, SpriteEffects.None, 0f);
         }
         #endregion
     }

@@ -75,6 +75,11 @@ namespace Game.Tests
                 Assert.Equal(GameState.MainMenu, fixture.State);
                 Assert.True(Music("Music_Menu").IsPlaying);
                 Assert.Equal(Texel(Preloader.Texture_MainMenu), Pixel(512, 384));
+
+                // A sprite is drawn tinted by its modulation colour.
+                ((StaticSprite)fixture.Screen.SceneItems[0]).ModulationColor = new Color(255, 0, 0);
+                fixture.Tick(Ms(10));
+                Assert.Equal(new Color(Texel(Preloader.Texture_MainMenu).R, 0, 0), Pixel(512, 384));
             });
         }
 
@@ -193,6 +198,7 @@ namespace Game.Tests
                 Assert.Equal(Texel(Preloader.Texture_HUD_LineAmmo), Pixel(70, 717));
                 fixture.Step(Ms(1000));
                 Assert.Equal(5, Game.Player1.RocketsAvailable);
+
 
                 // A rocket hitting an asteroid deflects it with an explosion and is gone.
                 Asteroid[] asteroids = play.SceneItems.OfType<Asteroid>().ToArray();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Microsoft.Xna.Framework.Audio;
 
 namespace Astropong.SoundSystem
@@ -16,6 +17,7 @@ namespace Astropong.SoundSystem
 
         Cue Music_Menu;
         Cue Music_Game;
+        List<Cue> playedCues = new List<Cue>();
        
         
         /// <summary>
@@ -55,16 +57,28 @@ namespace Astropong.SoundSystem
             if (initialized == false) return null;
             return soundBank.GetCue(sound);
         }
+        /// <summary>
+        /// Keeps the cue so StopCue can reach it; cues that have stopped are disposed here.
+        /// </summary>
         public void PlayCue (string sound)
         {
             if (initialized == false) return;
-            (soundBank.GetCue(sound) as Cue).Play();
+            playedCues.RemoveAll(delegate (Cue played) { if (!played.IsStopped) return false; played.Dispose(); return true; });
+            Cue cue = soundBank.GetCue(sound);
+            cue.Play();
+            playedCues.Add(cue);
         }
 
+        /// <summary>
+        /// Stops every cue of that name that PlayCue started.
+        /// </summary>
         public void StopCue(string sound, AudioStopOptions audioOptions)
         {
             if (initialized == false) return;
-            (soundBank.GetCue(sound) as Cue).Stop(audioOptions);
+            foreach (Cue cue in playedCues)
+            {
+                if (cue.Name == sound) cue.Stop(audioOptions);
+            }
         }
 
         public void PlayMusicIfNotPlaying (Musics music)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -38,6 +39,15 @@ namespace Game.Tests
         private Cue Music(string field)
         {
             return (Cue)typeof(XActEngine).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.XActEngine);
+        }
+
+        /// <summary>
+        /// The cues that MonoGame's audio engine holds as active and that are playing now.
+        /// </summary>
+        private Cue[] PlayingCues()
+        {
+            object engine = typeof(XActEngine).GetField("audioEngine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.XActEngine);
+            return ((List<Cue>)typeof(AudioEngine).GetField("ActiveCues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(engine)).Where(c => c.IsPlaying).ToArray();
         }
 
         /// <summary>
@@ -199,6 +209,11 @@ namespace Game.Tests
                 fixture.Step(Ms(1000));
                 Assert.Equal(5, Game.Player1.RocketsAvailable);
 
+                // StopCue stops the sound that PlayCue started.
+                Game.XActEngine.PlayCue(Sounds.FIRE);
+                Assert.Contains(PlayingCues(), c => c.Name == Sounds.FIRE);
+                Game.XActEngine.StopCue(Sounds.FIRE, AudioStopOptions.Immediate);
+                Assert.DoesNotContain(PlayingCues(), c => c.Name == Sounds.FIRE);
 
                 // A rocket hitting an asteroid deflects it with an explosion and is gone.
                 Asteroid[] asteroids = play.SceneItems.OfType<Asteroid>().ToArray();

@@ -133,6 +133,7 @@ namespace Astropong.GameObjects
                 foreach (BasicEffect effect in mesh.Effects)
                 {
                     if (enableLightning) effect.EnableDefaultLighting();
+                    effect.LightingEnabled = enableLightning;
                     // Applied in order bone, rotate X, Y, Z, scale, then translate, so the box is
                     // rotated and scaled about its own origin before being moved to Position.
                     effect.World = absoluteTransforms[mesh.ParentBone.Index]

@@ -113,11 +113,11 @@ namespace Astropong.GameObjects
                 // For that reason every setting is written here and the mesh is drawn right after.
                 foreach (BasicEffect effect in mesh.Effects)
                 {
-                    // When false, lighting is left as the effect last had it, not switched off.
                     if (enableLightning)
                     {
                         effect.EnableDefaultLighting();
                     }
+                    effect.LightingEnabled = enableLightning;
 
                     // XNA applies the leftmost matrix first: rotate about X, Y and Z, then scale,
                     // then move. A non-uniform Scale therefore stretches along the world axes

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Astropong.Screens;
 
 namespace Astropong.GameObjects
 {
@@ -144,8 +145,8 @@ namespace Astropong.GameObjects
         {
             if (Living == false) return false;
 
-            bool xLiving = Position.X >= -65 && Position.X <= 65;
-            bool zLiving = Position.Z >= -50 && Position.Z <= 50;
+            bool xLiving = Position.X >= Screen3DSpace.LEFT && Position.X <= Screen3DSpace.RIGHT;
+            bool zLiving = Position.Z >= Screen3DSpace.BOTTOM && Position.Z <= Screen3DSpace.TOP;
             if (xLiving && zLiving) return true;
             return false;
         }

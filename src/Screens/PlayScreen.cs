@@ -88,8 +88,8 @@ namespace Astropong.Screens
         #endregion
 
         #region OrbitalPath
-        private Vector3 player1startPosition = new Vector3(-35.0f, 0.0f, 0.0f);
-        private Vector3 player2startPosition = new Vector3(35.0f, 0.0f, 0.0f);
+        private Vector3 player1startPosition = new Vector3(-ORBITAL_RADIUS, 0.0f, 0.0f);
+        private Vector3 player2startPosition = new Vector3(ORBITAL_RADIUS, 0.0f, 0.0f);
         private Vector3 player1OrbitRotation = new Vector3(0.0f, 0.0f, 0.0f);
         private Vector3 player2OrbitRotation = new Vector3(0.0f, 0.0f, 0.0f);
         #endregion
@@ -854,14 +854,6 @@ namespace Astropong.Screens
         {
             if (!isSpawnTime(gameTime.TotalGameTime)) return;
 
-            int score1 = 65; //mirror 
-            int score2 = 50; //mirror
-            int score3 = (int)0 - 65; //mirror
-            int score4 = (int)0 - 50; //mirror 
-
-            int score5 = 130; //height
-            int score6 = 100; //height
-
             for (int i = 0; i < spawnInstances; i++)
             {
                 // rnd.Next(0, 100) gives 0..99. The bands give level 0 for 0..50 (51%), level 1
@@ -899,40 +891,40 @@ namespace Astropong.Screens
                 // spawn on the Z edges at +-50 with X offset 0..129. Each end point mirrors the
                 // offset across the field.
                 if (randomside == 0 || randomside == 1)
-                    heightpoint = (float)score6 * ((float)rand / (float)100);
+                    heightpoint = Screen3DSpace.HEIGHT * (rand / 100f);
                 if (randomside == 2 || randomside == 3)
-                    heightpoint = (float)score5 * ((float)rand / (float)100);
+                    heightpoint = Screen3DSpace.WIDTH * (rand / 100f);
 
                 Vector3 startpointV = new Vector3(0f, 0f, 0f); //spawn point (x, y, z)
                 Vector3 endpointV = new Vector3(0f, 0f, 0f);
 
                 if (randomside == 0)
                 {
-                    startpointV.X = score3;
+                    startpointV.X = Screen3DSpace.LEFT;
                     startpointV.Z = heightpoint;
-                    endpointV.X = score1;
+                    endpointV.X = Screen3DSpace.RIGHT;
                     endpointV.Z = 0f - heightpoint;
                 }
                 if (randomside == 1)
                 {
-                    startpointV.X = score1;
+                    startpointV.X = Screen3DSpace.RIGHT;
                     startpointV.Z = heightpoint;
-                    endpointV.X = score3;
+                    endpointV.X = Screen3DSpace.LEFT;
                     endpointV.Z = 0f - heightpoint;
                 }
                 if (randomside == 2)
                 {
                     startpointV.X = heightpoint;
-                    startpointV.Z = (float)score2;
+                    startpointV.Z = Screen3DSpace.TOP;
                     endpointV.X = 0f - heightpoint;
-                    endpointV.Z = (float)score4;
+                    endpointV.Z = Screen3DSpace.BOTTOM;
                 }
                 if (randomside == 3)
                 {
                     startpointV.X = heightpoint;
-                    startpointV.Z = (float)score4;
+                    startpointV.Z = Screen3DSpace.BOTTOM;
                     endpointV.X = 0f - heightpoint;
-                    endpointV.Z = (float)score2;
+                    endpointV.Z = Screen3DSpace.TOP;
                 }
 
                 // The heading is the normalized end point, not end minus start. Asteroids

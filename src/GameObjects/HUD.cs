@@ -23,7 +23,7 @@ namespace Astropong.GameObjects
         private Texture2D RocketSkin_Player2;
 
         //5 Raketen
-        private int rocket = 5;
+        private int rocket = AstropongGame.MAXSIMULTANEOUSROCKETS;
 
         #region Panels
         private StaticSprite Panel_Player1 = new StaticSprite("player1 panel", null);
@@ -89,7 +89,7 @@ namespace Astropong.GameObjects
             // Recomputed every frame, so bar lengths follow the current Life and Ammo.
             SetupPositions();
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < rocket; i++)
             {
                 // Icon i shows while RocketsAvailable > i. For example, 3 rockets show icons 0 to
                 // 2, and 0 or fewer hides all.

@@ -204,8 +204,8 @@ namespace Astropong.Screens
             game.Player1.Ammo = game.MAXAMMO;
             game.Player2.Ammo = game.MAXAMMO;
             // Each player starts with 5 rockets loaded, which matches the reload cap.
-            game.Player1.RocketsAvailable = 5;
-            game.Player2.RocketsAvailable = 5;
+            game.Player1.RocketsAvailable = AstropongGame.MAXSIMULTANEOUSROCKETS;
+            game.Player2.RocketsAvailable = AstropongGame.MAXSIMULTANEOUSROCKETS;
             game.Player1.Status = GameOver.None;
             game.Player2.Status = GameOver.None;
             #endregion
@@ -503,25 +503,25 @@ namespace Astropong.Screens
                 // RocketsAvailable is capped at 5, or at the remaining Ammo once Ammo drops to 5
                 // or below. This way the loaded count never exceeds the rockets still left to
                 // fire.
-                if (game.Player1.Ammo <= 5)
+                if (game.Player1.Ammo <= AstropongGame.MAXSIMULTANEOUSROCKETS)
                 {
                     if (game.Player1.RocketsAvailable > game.Player1.Ammo)
                         game.Player1.RocketsAvailable = game.Player1.Ammo;
                 }
-                else if (game.Player1.RocketsAvailable > 5)
-                    game.Player1.RocketsAvailable = 5;
+                else if (game.Player1.RocketsAvailable > AstropongGame.MAXSIMULTANEOUSROCKETS)
+                    game.Player1.RocketsAvailable = AstropongGame.MAXSIMULTANEOUSROCKETS;
             }
 
             if (isRocketReloadTime(gameTime.TotalGameTime, PlayerIndex.Two))
             {
                 game.Player2.RocketsAvailable++;
-                if (game.Player2.Ammo <= 5)
+                if (game.Player2.Ammo <= AstropongGame.MAXSIMULTANEOUSROCKETS)
                 {
                     if (game.Player2.RocketsAvailable > game.Player2.Ammo)
                         game.Player2.RocketsAvailable = game.Player2.Ammo;
                 }
-                else if (game.Player2.RocketsAvailable > 5)
-                    game.Player2.RocketsAvailable = 5;
+                else if (game.Player2.RocketsAvailable > AstropongGame.MAXSIMULTANEOUSROCKETS)
+                    game.Player2.RocketsAvailable = AstropongGame.MAXSIMULTANEOUSROCKETS;
             }
         }
         #endregion

@@ -385,7 +385,7 @@ namespace Astropong.Screens
                 rocket.Heading = GetHeadingVector(player1Station.Rotation.Y);
                 SceneItems.Add(rocket);
 
-                game.XActEngine.PlayCue("fire");
+                game.XActEngine.PlayCue(SoundSystem.Sounds.FIRE);
 
                 game.Player1.Ammo--;
                 game.Player1.RocketsAvailable--;
@@ -403,7 +403,7 @@ namespace Astropong.Screens
                 rocket.Heading = GetHeadingVector(player2Station.Rotation.Y);
                 SceneItems.Add(rocket);
 
-                game.XActEngine.PlayCue("fire");
+                game.XActEngine.PlayCue(SoundSystem.Sounds.FIRE);
 
                 game.Player2.Ammo--;
                 game.Player2.RocketsAvailable--;
@@ -595,7 +595,7 @@ namespace Astropong.Screens
             explosion.Position = rocket.Position;
             explosion.Boom(gameTime);
             SceneItems.Add(explosion);
-            game.XActEngine.PlayCue("bustconcrete1");
+            game.XActEngine.PlayCue(SoundSystem.Sounds.ROCKET_BOOM);
 
         }
 
@@ -657,7 +657,7 @@ namespace Astropong.Screens
                     explosion.Position = player.Station.Position;
                     explosion.Boom(gameTime);
                     SceneItems.Add(explosion);
-                    game.XActEngine.PlayCue("explosion2");
+                    game.XActEngine.PlayCue(SoundSystem.Sounds.EXPLOSION2);
 
                     // Restarting the screen timer with a 10 s interval and GameOver as the next
                     // state leaves the final explosion on screen before the state change.
@@ -673,7 +673,7 @@ namespace Astropong.Screens
                     explosion.Position = asteroid.Position;
                     explosion.Boom(gameTime);
                     SceneItems.Add(explosion);
-                    game.XActEngine.PlayCue("explosion1");
+                    game.XActEngine.PlayCue(SoundSystem.Sounds.EXPLOSION1);
                 }
             }
         }

@@ -192,8 +192,8 @@ namespace Astropong.GameObjects
             Panel_Player2.Position = HudPosition_Player2;
 
             //Rocket Position
-            int rocketHeight = 58;
-            int rocketWidth = 75;
+            int rocketOffsetX = 58;
+            int rocketOffsetY = 75;
             int rocketPadding = 33;
 
 
@@ -203,17 +203,17 @@ namespace Astropong.GameObjects
 
                 // Player 1 icon r sits at (10 + 58 + 33r, 650 + 75). For example, r = 0 is at (68,
                 // 725) and r = 4 is at (200, 725).
-                Rocket_Player1[r].Position = new Vector2(HudPosition_Player1.X + rocketHeight + (r * rocketPadding), HudPosition_Player1.Y + rocketWidth);
-                Rocket_Player2[r].Position = new Vector2(HudPosition_Player2.X + rocketHeight + (r * rocketPadding), HudPosition_Player2.Y + rocketWidth);
+                Rocket_Player1[r].Position = new Vector2(HudPosition_Player1.X + rocketOffsetX + (r * rocketPadding), HudPosition_Player1.Y + rocketOffsetY);
+                Rocket_Player2[r].Position = new Vector2(HudPosition_Player2.X + rocketOffsetX + (r * rocketPadding), HudPosition_Player2.Y + rocketOffsetY);
             }
 
             //Line Position
 
-            int Line_Height = 57;
-            int Line_Width = 26;
+            int Line_OffsetX = 57;
+            int Line_OffsetY = 26;
 
-            Line_Player1.Position = new Vector2(HudPosition_Player1.X + Line_Height, HudPosition_Player1.Y + Line_Width);
-            Line_Player2.Position = new Vector2(HudPosition_Player2.X + Line_Height, HudPosition_Player2.Y + Line_Width);
+            Line_Player1.Position = new Vector2(HudPosition_Player1.X + Line_OffsetX, HudPosition_Player1.Y + Line_OffsetY);
+            Line_Player2.Position = new Vector2(HudPosition_Player2.X + Line_OffsetX, HudPosition_Player2.Y + Line_OffsetY);
 
             // The float multiply comes first, so the width is not truncated. Life 50 gives 6 × 50
             // / 100 = 3.
@@ -222,11 +222,11 @@ namespace Astropong.GameObjects
 
             //Ammo Position
 
-            int Ammo_Height = 55;
-            int Ammo_Width = 65;
+            int Ammo_OffsetX = 55;
+            int Ammo_OffsetY = 65;
 
-            Ammo_Player1.Position = new Vector2(HudPosition_Player1.X + Ammo_Height, HudPosition_Player1.Y + Ammo_Width);
-            Ammo_Player2.Position = new Vector2(HudPosition_Player2.X + Ammo_Height, HudPosition_Player2.Y + Ammo_Width);
+            Ammo_Player1.Position = new Vector2(HudPosition_Player1.X + Ammo_OffsetX, HudPosition_Player1.Y + Ammo_OffsetY);
+            Ammo_Player2.Position = new Vector2(HudPosition_Player2.X + Ammo_OffsetX, HudPosition_Player2.Y + Ammo_OffsetY);
 
             // Same form as the life bar: Ammo equal to half of MAXAMMO gives a width scale of
             // 11.5.

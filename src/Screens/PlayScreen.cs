@@ -313,7 +313,7 @@ namespace Astropong.Screens
             // Once a station has been destroyed, NODAMAGE freezes turning and firing for both
             // players until the screen changes.
             if (NODAMAGE) return;
-            bool isPlayer1StationMove = false;
+            bool isStationMove = false;
             if (IsEnableMoveInput(gameTime, PlayerIndex.One))
             { //Check Player1 Inputs - Up, Down
                 if (input_player_1.UpPressed)
@@ -322,18 +322,18 @@ namespace Astropong.Screens
                     // While the button is held, the acceleration grows by 0.001 rad every 10 ms.
                     // For example, after 100 ms the step is about 0.0175 + 0.01 rad.
                     player1heading += HEADING_MOVE_SPEED + player1acc;
-                    isPlayer1StationMove = true;
+                    isStationMove = true;
                 }
 
                 if (input_player_1.DownPressed)
                 {
                     player1heading -= HEADING_MOVE_SPEED + player1acc;
-                    isPlayer1StationMove = true;
+                    isStationMove = true;
                 }
 
                 // Releasing both directions resets the acceleration, so every new press starts
                 // again at the base turn speed.
-                if (!isPlayer1StationMove)
+                if (!isStationMove)
                     player1acc = 0.0f;
                 else
                 {
@@ -342,22 +342,22 @@ namespace Astropong.Screens
                 }
             }
 
-            isPlayer1StationMove = false;
+            isStationMove = false;
             if (IsEnableMoveInput(gameTime, PlayerIndex.Two))
             { //Check Player2 Inputs - Up, Down
                 if (input_player_2.UpPressed)
                 {
                     player2heading += HEADING_MOVE_SPEED + player2acc;
-                    isPlayer1StationMove = true;
+                    isStationMove = true;
                 }
 
                 if (input_player_2.DownPressed)
                 {
                     player2heading -= HEADING_MOVE_SPEED + player2acc;
-                    isPlayer1StationMove = true;
+                    isStationMove = true;
                 }
 
-                if (!isPlayer1StationMove)
+                if (!isStationMove)
                     player2acc = 0.0f;
                 else
                 {

@@ -96,7 +96,7 @@ namespace Astropong
 
             // Computed from the preferred size, not the actual device size; 1024 / 768 gives about
             // 1.333.
-            camera.AspectRatio = (float)graphics.PreferredBackBufferWidth / (float)graphics.PreferredBackBufferHeight;
+            camera.AspectRatio = (float)graphics.PreferredBackBufferWidth / graphics.PreferredBackBufferHeight;
             camera.Position = new Vector3(0, -110, 1);
             camera.Target = new Vector3(0, 100, -1);
         }

@@ -950,7 +950,7 @@ namespace Astropong.Screens
                 asteroid.Position = new Vector3(startpointV.X, 0, startpointV.Z);
                 asteroid.Position.Y = 0;
                 asteroid.Heading = endpointV;
-                asteroid.speed = (1.0f / (float)randomspeed);
+                asteroid.speed = 1.0f / randomspeed;
                 asteroid.Radius = radius;
                 asteroid.spawnID = GetNextSpawnID();
                 SceneItems.Add(asteroid);
@@ -992,7 +992,7 @@ namespace Astropong.Screens
         {
             // The direction lies in the XZ plane and points to (cos, 0, sin) of the station's Y
             // rotation.
-            Vector3 heading = new Vector3((float)Math.Cos((double)stationYRotation), 0f, (float)Math.Sin((double)stationYRotation));
+            Vector3 heading = new Vector3((float)Math.Cos(stationYRotation), 0f, (float)Math.Sin(stationYRotation));
             heading.Normalize();
             return heading;
         }

@@ -577,9 +577,6 @@ namespace Astropong.Screens
             // Every rocket hit makes the asteroid faster by a fixed 0.1.
             asteroid.speed += 0.1f;
 
-            // mirror is computed but never read.
-            Vector3 mirror = (asteroid.Heading - rocket.Heading) * (asteroid.Radius / rocket.Radius);
-
             Vector3 normalVector = game.Camera.Up;
             Vector3 reflection;
 
@@ -601,9 +598,6 @@ namespace Astropong.Screens
 
         private void OnCollision_AsteroidAsteroid(Asteroid asteroid1, Asteroid asteroid2)
         {
-            Vector3 mirror = (asteroid2.Heading - asteroid1.Heading) * (asteroid2.Radius / asteroid1.Radius);
-
-
             Vector3 normalVector = game.Camera.Up;
             Vector3 Reflection1;
             Vector3 Reflection2;

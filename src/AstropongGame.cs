@@ -61,7 +61,7 @@ namespace Astropong
         internal Level Level;
         internal HUD HUD;
         #endregion
-        #region NEW XActEngine
+        #region XActEngine
         internal XActEngine XActEngine = XActEngine.GetInstance();
         #endregion
 

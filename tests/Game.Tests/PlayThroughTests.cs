@@ -16,14 +16,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Each job of the game, played through the real game with its content.
+    /// Each part of the game, played through the real game with its content.
     /// </summary>
     [Collection("game")]
-    public class JobTests
+    public class PlayThroughTests
     {
         private readonly GameFixture fixture;
 
-        public JobTests(GameFixture fixture)
+        public PlayThroughTests(GameFixture fixture)
         {
             this.fixture = fixture;
         }
